@@ -38,7 +38,7 @@ namespace TELTATRO.EpubExplorerKit
           get {
             IUrl c = SelectedRelativeUrl;
             if (c == null) return null;
-            Editor.Package.ToOPSFile(c);
+            c = Editor.Package.ToOPSFile(c);
             return Editor.CurrentUrl.AddZipFile(c.ToString());
           }
         }
@@ -46,8 +46,7 @@ namespace TELTATRO.EpubExplorerKit
           get {
             if (mTable.SelectedRows.Count == 0) return null;
             Url c = mTable.SelectedRows[0].Cells["Path"].Tag as Url;
-            if (c == null) return null;
-            return Editor.CurrentUrl.AddZipFile(c.ToString());
+            return c;
           }
         }
 
@@ -215,7 +214,6 @@ namespace TELTATRO.EpubExplorerKit
             // SelectedNode finds the row whose Tag is this exact node by reference.
             op.SelectionAfterDo = SelectedNode;
             op.SelectionAfterUndo = SelectedNode;
-            op.AddChange(ch);
             op.TryRunWithUI();
         }
         protected void RunNewDialog() {
@@ -247,7 +245,6 @@ namespace TELTATRO.EpubExplorerKit
               op.SourceControl = this;
               op.SelectionAfterDo = SelectedNode;
               op.SelectionAfterUndo = SelectedNode;
-              op.AddChange(ch);
               op.TryRunWithUI();
             }
         }

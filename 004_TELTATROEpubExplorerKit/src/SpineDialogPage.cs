@@ -415,6 +415,7 @@ namespace TELTATRO.EpubExplorerKit {
 				// type stops the import after the message.
 				if(xmltype!=KnownXmlFileType.Xhtml) {
 					UA.Format(S.Get(54, "The selected file {0} is not an XHTML file"), file.Name);
+					UA.ReportException();
 					return;
 				}
 				// Only the file name is kept, so the chapter lands in the OPS folder under the
@@ -551,9 +552,9 @@ namespace TELTATRO.EpubExplorerKit {
 				op.SourceControl = this;
 				op.SelectionAfterDo = node;
 				op.SelectionAfterUndo = node;
-				// The new entry is inserted relative to the spine node itself, not relative to the
+				// The new entry is appended to the spine node itself, not placed relative to the
 				// selected row.
-				InsertXmlNodeChange insert = new InsertXmlNodeChange(node, Editor.Package.Manifest.SpineNode, InsertWhere.After);
+				InsertXmlNodeChange insert = new InsertXmlNodeChange(node, Editor.Package.Manifest.SpineNode, InsertWhere.AppendChild);
 				op.AddChange(insert);
 				op.TryRunWithUI();
 			}

@@ -100,9 +100,9 @@ namespace TELTATRO.EpubExplorerKit
             op.AddChange(change);
 
             op.SourceControl = this;
-            // After removal the selection moves to the previous sibling, or to the parent when the
-            // removed node was first; undo reselects the removed node.
-            op.SelectionAfterDo = node.PreviousSibling;
+            // After removal the selection moves to the previous sibling navPoint, or to the parent
+            // when the removed node was first; undo reselects the removed node.
+            op.SelectionAfterDo = node.PreviousNavPoint();
             op.SelectionAfterUndo = node;
 
             if(op.SelectionAfterDo == null)

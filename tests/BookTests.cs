@@ -3,6 +3,7 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Windows.Forms;
+using Application = System.Windows.Forms.Application;
 using System.Xml;
 using TELTATRO.AppKit;
 using TELTATRO.CoreKit;
@@ -113,6 +114,14 @@ public abstract class BookTests : IDisposable
     XmlDocument doc = new XmlDocument();
     doc.LoadXml(Entry(book, entry));
     return doc;
+  }
+
+  /// <summary>Runs the action and returns what it handed to the desktop's opener.</summary>
+  protected static string Opened(Action action)
+  {
+    int before = TestHome.Opened(0).Length;
+    action();
+    return TestHome.Opened(before + 1).Last();
   }
 
   protected void Save()

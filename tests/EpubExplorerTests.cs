@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using Application = System.Windows.Forms.Application;
 using TELTATRO.AppKit;
 using TELTATRO.CoreKit;
 using TELTATRO.EpubExplorerKit;
@@ -69,11 +70,11 @@ public class EpubExplorerTests : BookTests
     string other = Path.Combine(TestHome.Folder, Path.GetRandomFileName() + ".epub");
     SetTitle("Copied");
     Modal.Answer(Modal.Choose(copy));
-    Tool("Save Copy To");
+    Tool("Save Copy To...");
     Assert.Contains("Copied", Entry(copy, "OPS/content.opf"));
     Assert.Contains(Path.GetFileName(BookPath), Editor.Text);
     Modal.Answer(Modal.Choose(other));
-    Tool("Save As");
+    Tool("Save As...");
     Assert.Contains("Copied", Entry(other, "OPS/content.opf"));
     Assert.Contains(Path.GetFileName(other), Editor.Text);
     SetTitle("Later");
@@ -90,9 +91,9 @@ public class EpubExplorerTests : BookTests
   {
     SpineDialogPage spine = Page<SpineDialogPage>();
     Select(spine, 0);
-    Click(spine, "mEdit");
-    Assert.Contains("chapter1.htm", TestHome.Opened(1).Last());
-    Assert.Contains("Chapter One", File.ReadAllText(TestHome.Opened(1).Last()));
+    string opened = Opened(() => Click(spine, "mEdit"));
+    Assert.EndsWith("chapter1.htm", opened);
+    Assert.Contains("Chapter One", File.ReadAllText(opened));
     Click(spine, "mEditText");
     Form window = Application.OpenForms.Cast<Form>().Last();
     TextBox text = Modal.Find<TextBox>(window).First();
@@ -117,9 +118,7 @@ public class EpubExplorerTests : BookTests
   public void SendToReaderHandsTheBookAsItStands()
   {
     SetTitle("Sent");
-    int before = TestHome.Opened(0).Length;
-    Tool("Send to eBook reader");
-    string sent = TestHome.Opened(before + 1).Last();
+    string sent = Opened(() => Tool("Send to eBook reader"));
     Assert.EndsWith(".epub", sent);
     Assert.Contains("Sent", Entry(sent, "OPS/content.opf"));
   }

@@ -19,7 +19,7 @@ public class NavigationPageTests : BookTests
   /// <summary>The tree as text: "title" per node, children in brackets.</summary>
   string Shape(TreeNodeCollection nodes)
   {
-    return string.Join(",", nodes.Cast<TreeNode>().Select(n => n.Text.Split(' ')[1] + (n.Nodes.Count > 0 ? "(" + Shape(n.Nodes) + ")" : "")));
+    return string.Join(",", nodes.Cast<TreeNode>().Select(n => n.Text.Substring(0, n.Text.IndexOf(" [")).Split(' ').Last() + (n.Nodes.Count > 0 ? "(" + Shape(n.Nodes) + ")" : "")));
   }
 
   string Saved()
@@ -38,8 +38,7 @@ public class NavigationPageTests : BookTests
   public void OpenTheSelectedEntrysChapter()
   {
     Select("Chapter Two");
-    Click(Navigation, "mEdit");
-    Assert.EndsWith("chapter2.htm", TestHome.Opened(1).Last());
+    Assert.EndsWith("chapter2.htm", Opened(() => Click(Navigation, "mEdit")));
   }
 
   [Fact]

@@ -44,8 +44,8 @@ public class SpineAndResourcesTests : BookTests
   public void DoubleClickOpensTheChapter()
   {
     Select(Spine, 2);
-    typeof(DataGridView).GetMethod("OnCellDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Grid(Spine), new object[] { new DataGridViewCellEventArgs(0, 2) });
-    Assert.EndsWith("chapter3.htm", TestHome.Opened(1).Last());
+    MethodInfo doubleClick = typeof(DataGridView).GetMethod("OnCellDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance);
+    Assert.EndsWith("chapter3.htm", Opened(() => doubleClick.Invoke(Grid(Spine), new object[] { new DataGridViewCellEventArgs(0, 2) })));
   }
 
   [Fact]
@@ -180,8 +180,7 @@ public class SpineAndResourcesTests : BookTests
   public void ResourcesOpenImportRemoveAndExport()
   {
     Select(Resources, 0);
-    Click(Resources, "mEdit");
-    Assert.Contains("font-family", File.ReadAllText(TestHome.Opened(1).Last()));
+    Assert.Contains("font-family", File.ReadAllText(Opened(() => Click(Resources, "mEdit"))));
     string css = NewFile("style.css", "p { }");
     Modal.Answer(Modal.Choose(css), Modal.Click("No"));
     Click(Resources, "mNew");

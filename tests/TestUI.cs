@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 
+// The tests share one message loop, one HOME and one opener log.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 /// <summary>
 /// Answers modal windows from a test: each action runs on the next modal window that shows.
 /// </summary>
@@ -22,7 +25,8 @@ public static class Modal
       Action<Form> action = queue.Dequeue();
       if (queue.Count == 0)
         timer.Dispose();
-      action(form);
+      // Run outside the timer's tick, so the action may itself show a modal window.
+      form.BeginInvoke(action, form);
     };
     timer.Start();
   }
@@ -39,7 +43,7 @@ public static class Modal
     return form =>
     {
       if (path != null)
-        Find<ComboBox>(form).First().Text = path;
+        Find<ComboBox>(form).First(c => c.DropDownStyle != ComboBoxStyle.DropDownList).Text = path;
       Find<Button>(form).First(b => b.Text == "Save" || b.Text == "Open" || b.Text == "OK").PerformClick();
     };
   }

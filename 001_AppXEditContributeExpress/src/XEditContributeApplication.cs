@@ -1,11 +1,11 @@
 using System;
 using System.Text;
-using B3.CoreKit;
-using B3.LicensingKit;
-using B3.AppKit;
-using B3.CheckForUpdatesKit;
-using B3.XmlEditorKit;
-using B3.InstallXEditKit;
+using TELTATRO.CoreKit;
+using TELTATRO.LicensingKit;
+using TELTATRO.AppKit;
+using TELTATRO.CheckForUpdatesKit;
+using TELTATRO.XmlEditorKit;
+using TELTATRO.InstallXEditKit;
 
 namespace App.XEditContributeExpress
 {

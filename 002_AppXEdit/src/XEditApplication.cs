@@ -1,10 +1,10 @@
-using B3.AppKit;
-using B3.AppKit.ApplicationResources;
-using B3.CheckForUpdatesKit;
-using B3.CoreKit;
-using B3.InstallXEditKit;
-using B3.LicensingKit;
-using B3.XmlEditorKit;
+using TELTATRO.AppKit;
+using TELTATRO.AppKit.ApplicationResources;
+using TELTATRO.CheckForUpdatesKit;
+using TELTATRO.CoreKit;
+using TELTATRO.InstallXEditKit;
+using TELTATRO.LicensingKit;
+using TELTATRO.XmlEditorKit;
 using System;
 using System.Drawing;
 using System.Text;
@@ -79,7 +79,7 @@ namespace App.XEdit
       // Base setup runs first; everything after it overwrites or adds to shared state.
       base.InitShared();
       GlobalVariables.ApplicationReleaseDate = Value.GetDateTimeValue("Jan 10, 2010", DateTime.MinValue);
-      Icon = B3.AppKit.ApplicationResources.Shared.ExternalImageManager.LoadSystemSmallIcon(Url.ExecutablePath);
+      Icon = TELTATRO.AppKit.ApplicationResources.Shared.ExternalImageManager.LoadSystemSmallIcon(Url.ExecutablePath);
       WizardIcon = new Url("resources:Images/XEditWizard.ico");
       var publicKey = new Url("resources:License/License/Public.xml");
       var registrationPublicKey = new Url("resources:License/Registration/Public.xml");

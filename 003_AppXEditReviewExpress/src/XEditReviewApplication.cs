@@ -3,16 +3,24 @@ using System;
 namespace App.XEditReviewExpress
 {
 	#region XEditReviewApplication
-	public class XEditReviewApplication : B3.AppKit.Application
+	public class XEditReviewApplication : TELTATRO.AppKit.Application
 	{
+		[STAThread]
+		static void Main()
+		{
+			TELTATRO.CoreKit.Branding.Name = TELTATRO.CoreKit.Brand.XEditReview;
+			new XEditReviewApplication().StartUpShared();
+			TELTATRO.AppKit.Application.Shared.RunEditor(new TELTATRO.XmlEditorKit.XmlMdiEditor());
+		}
+
 		public XEditReviewApplication()
 		{
 			RunSplash = true;
 			// ReleaseStatus is virtual, so a further subclass's override decides this check before
 			// its own constructor runs. The expiry is set only for non-shipping builds; an
 			// unparsable date falls back to DateTime.MinValue.
-			if (ReleaseStatus != B3.CoreKit.ReleaseStatus.Shipping)
-				ExpiresOn = B3.CoreKit.Value.GetDateTimeValue("March 31, 2010", DateTime.MinValue);
+			if (ReleaseStatus != TELTATRO.CoreKit.ReleaseStatus.Shipping)
+				ExpiresOn = TELTATRO.CoreKit.Value.GetDateTimeValue("March 31, 2010", DateTime.MinValue);
 		}
 
 		// Overrides 
@@ -23,7 +31,7 @@ namespace App.XEditReviewExpress
 		/// settings location.
 		/// </summary>
 		public override string RegistryRoot { get { return "X-Edit Review"; } }
-		public override B3.CoreKit.ReleaseStatus ReleaseStatus { get { return B3.CoreKit.ReleaseStatus.Shipping; } }
+		public override TELTATRO.CoreKit.ReleaseStatus ReleaseStatus { get { return TELTATRO.CoreKit.ReleaseStatus.Shipping; } }
 		public override string SplashImageFile { get { return "resources:Images/XEditReviewSplash.bmp"; } }
 		public override string Title
 		{
@@ -31,9 +39,9 @@ namespace App.XEditReviewExpress
 			{
 				// The early-experience suffix appears only when the build is not shipping and the
 				// debug UI is not disabled.
-				if (ReleaseStatus == B3.CoreKit.ReleaseStatus.Shipping)
+				if (ReleaseStatus == TELTATRO.CoreKit.ReleaseStatus.Shipping)
 					return "TorbeTra X-Edit Review V2";
-				else if (B3.CoreKit.GlobalVariables.DisableDebugUI == true)
+				else if (TELTATRO.CoreKit.GlobalVariables.DisableDebugUI == true)
 					return "TorbeTra X-Edit Review V2";
 				return "TorbeTra X-Edit Review V2 (Early Experience)";
 			}
@@ -41,7 +49,7 @@ namespace App.XEditReviewExpress
 
 		protected override void RegisterFileExtensions()
 		{
-			B3.InstallXEditReviewKit.XEditReviewFileExtensions.Install();
+			TELTATRO.InstallXEditReviewKit.XEditReviewFileExtensions.Install();
 		}
 	}
 	#endregion

@@ -303,9 +303,10 @@ namespace TELTATRO.EpubExplorerKit
           mEdit.Enabled = !Object.ReferenceEquals(url, null);
           mEditText.Enabled = !Object.ReferenceEquals(url, null);
           mExport.Enabled = !Object.ReferenceEquals(url, null);
-          // Removal also requires the page to be writable; the other buttons need only a selected
-          // resource.
+          // Removal and import also require the page to be writable; the other buttons need only a
+          // selected resource.
           mRemove.Enabled = this.ReadOnly.Equals(false) && (!Object.ReferenceEquals(url, null));
+          mNew.Enabled = this.ReadOnly.Equals(false);
         }
 
         private void InitializeComponent()

@@ -44,7 +44,7 @@ namespace TELTATRO.EpubExplorerKit {
 			this.AcceptButton = this.mOK;
 			this.CancelButton = this.mCancel;
 			this.ClientSize = new Size(426, 396);
-			this.Controls.AddRange(new Control[] { this.mClass, this.mClassLabel, this.mTitle, this.mTitleLabel, this.mTable, this.mLabel, this.mCancel, this.mOK });
+			this.Controls.AddRange(new Control[] { this.mTitle, this.mTitleLabel, this.mClass, this.mClassLabel, this.mTable, this.mLabel, this.mCancel, this.mOK });
 			this.MinimizeBox = false;
 			this.MinimumSize = new Size(239, 200);
 			this.Name = "SelectChapterDialog";

@@ -666,6 +666,7 @@ namespace TELTATRO.EpubExplorerKit {
 			mImport.Enabled = (ReadOnly==false);
 			mDuplicate.Enabled = (ReadOnly==false && url!=null);
 			mNew.Enabled = (ReadOnly==false);
+			mAdd.Enabled = (ReadOnly==false);
 			mRemove.Enabled = (ReadOnly==false && SelectedNode!=null);
 			mChange.Enabled = (ReadOnly==false && SelectedNode!=null);
 			// Up is off on the first row and Down on the last, so a move never goes past either

@@ -1,1 +1,0 @@
-namespace TELTATRO.CoreKit { public class FileSystem { public static FileSystem Shared = new FileSystem(); public bool DoesFileExist(IUrl u){return System.IO.File.Exists(u.ToFileSystemPath());} public static void DeleteFile(IUrl u){} } }

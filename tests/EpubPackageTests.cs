@@ -88,7 +88,7 @@ public class EpubPackageTests
     Assert.Null(p.Manifest.LookupId(new Url("style.css")));
     FileSystem.Shared.WriteToDisk(Text("p {}"), css);
     Assert.Same(item, p.Manifest.LookupManifestEntry(new Url("style.css")));
-    Assert.Equal("c3", ((XmlElement)item.NextSibling.NextSibling).GetAttribute("id"));
+    Assert.Equal("c3", ((XmlElement)item.NextSibling).GetAttribute("id"));
     p.Close();
   }
 
@@ -119,7 +119,7 @@ public class EpubPackageTests
     Assert.Equal("mimetype", Encoding.ASCII.GetString(raw, 30, 8));
     p = Open(path);
     Assert.Equal("Changed", p.PropertiesNode.FirstChild.InnerText);
-    XmlNode one = p.Navigation.NavMap.FirstChild.NextNavPoint(), two = one.LastChild.PreviousNavPoint();
+    XmlNode one = p.Navigation.NavMap.FirstChild, two = one.LastChild;
     Assert.Equal("Two", two.NavPointTitle());
     Assert.Equal("ch1.htm", two.ParentNavPoint().NavPointSource());
     Assert.Equal("Three", one.NextNavPoint().NavPointTitle());

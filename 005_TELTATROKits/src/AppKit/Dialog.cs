@@ -76,7 +76,11 @@ namespace TELTATRO.AppKit
       foreach (Control c in parent.Controls)
       {
         if (c is Button)
+        {
           c.Click += (s, e) => OnControlClicked((Control)s);
+          // Mono draws no text on a button shorter than its text needs (the 21-pixel designer buttons).
+          c.Height = Math.Max(c.Height, c.Font.Height + 10);
+        }
         RouteButtonClicks(c);
       }
     }

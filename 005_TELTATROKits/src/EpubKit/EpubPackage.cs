@@ -116,7 +116,7 @@ namespace TELTATRO.EpubKit
       if (!mDocuments.TryGetValue(name, out XmlDocument doc))
         return mEntries[name];
       MemoryStream data = new MemoryStream();
-      using (XmlWriter writer = XmlWriter.Create(data, new XmlWriterSettings { Encoding = new UTF8Encoding(false) }))
+      using (XmlWriter writer = XmlWriter.Create(data, new XmlWriterSettings { Encoding = new UTF8Encoding(false), Indent = true }))
         doc.Save(writer);
       return data.ToArray();
     }

@@ -44,12 +44,17 @@ namespace TELTATRO.EpubExplorerKit
             // A changed value is written when the box loses focus (or the page validates).
             box.Validated += (sender, e) =>
             {
-                PropertyPath path = (PropertyPath)box.Tag;
-                if (!ReadOnly && Editor != null && box.Text != (Editor.TryGetProperty(path, "") as string ?? ""))
-                    Editor.SetProperty(path, box.Text);
+                if (!ReadOnly && Editor != null && box.Text != StoredValue(box))
+                    Editor.SetProperty((PropertyPath)box.Tag, box.Text);
             };
             Controls.Add(label);
             Controls.Add(box);
+        }
+
+        /// <summary>The book's value of the box's property ("" when absent).</summary>
+        private string StoredValue(TextBox box)
+        {
+            return Editor.TryGetProperty((PropertyPath)box.Tag, "") as string ?? "";
         }
 
         public override void InitLocalizedStrings()
@@ -67,7 +72,7 @@ namespace TELTATRO.EpubExplorerKit
                 return;
             foreach (TextBox box in new[] { mTitle, mAuthor, mLanguage })
             {
-                box.Text = Editor.TryGetProperty((PropertyPath)box.Tag, "") as string ?? "";
+                box.Text = StoredValue(box);
                 box.ReadOnly = ReadOnly;
             }
         }

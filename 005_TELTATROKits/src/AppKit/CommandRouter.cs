@@ -37,8 +37,7 @@ namespace TELTATRO.AppKit
       }
       catch (Exception e)
       {
-        UA.Format("{0}", e.Message);
-        UA.ReportException();
+        UA.ReportException(e);
         return false;
       }
     }

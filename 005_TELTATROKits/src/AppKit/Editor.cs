@@ -291,20 +291,22 @@ namespace TELTATRO.AppKit
 
     public void Undo()
     {
-      if (mUndo.Count == 0 || !RunChanges(mUndo.Peek().Undo))
-        return;
-      Operation op = mUndo.Pop();
-      mRedo.Push(op);
-      AfterOperation(op, true);
+      Step(mUndo, mRedo, true);
     }
 
     public void Redo()
     {
-      if (mRedo.Count == 0 || !RunChanges(mRedo.Peek().Do))
+      Step(mRedo, mUndo, false);
+    }
+
+    /// <summary>Undoes (or redoes) the top operation of one stack and moves it onto the other.</summary>
+    void Step(Stack<Operation> from, Stack<Operation> to, bool undo)
+    {
+      if (from.Count == 0 || !RunChanges(undo ? (Action)from.Peek().Undo : from.Peek().Do))
         return;
-      Operation op = mRedo.Pop();
-      mUndo.Push(op);
-      AfterOperation(op, false);
+      Operation op = from.Pop();
+      to.Push(op);
+      AfterOperation(op, undo);
     }
 
     bool RunChanges(Action run)
@@ -317,8 +319,7 @@ namespace TELTATRO.AppKit
       }
       catch (Exception e)
       {
-        UA.Format("{0}", e.Message);
-        UA.ReportException();
+        UA.ReportException(e);
         return false;
       }
       finally

@@ -35,8 +35,7 @@ namespace TELTATRO.CoreKit
 
     public static void ReportException(Exception e)
     {
-      if (mMessage.Length == 0)
-        mMessage = e.Message;
+      Format("{0}", e.Message);
       ReportException();
     }
 
@@ -67,8 +66,7 @@ namespace TELTATRO.CoreKit
       }
       catch (Exception e)
       {
-        Format("{0}", e.Message);
-        ReportException();
+        ReportException(e);
         return false;
       }
     }

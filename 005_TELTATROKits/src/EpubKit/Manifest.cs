@@ -27,9 +27,16 @@ namespace TELTATRO.EpubKit
 
     internal XmlNode Child(string name)
     {
-      foreach (XmlNode node in mOpf.DocumentElement.ChildNodes)
-        if (node.LocalName == name)
-          return node;
+      return Child(mOpf.DocumentElement, name);
+    }
+
+    /// <summary>The first child of the node with that local name; null for none or a null node.</summary>
+    internal static XmlNode Child(XmlNode node, string name)
+    {
+      if (node != null)
+        foreach (XmlNode child in node.ChildNodes)
+          if (child.LocalName == name)
+            return child;
       return null;
     }
 

@@ -9,12 +9,12 @@ namespace TELTATRO.EpubKit
   {
     public static string NavPointTitle(this XmlNode node)
     {
-      return Child(Child(node, "navLabel"), "text")?.InnerText;
+      return Manifest.Child(Manifest.Child(node, "navLabel"), "text")?.InnerText;
     }
 
     public static string NavPointSource(this XmlNode node)
     {
-      return (Child(node, "content") as XmlElement)?.GetAttribute("src");
+      return (Manifest.Child(node, "content") as XmlElement)?.GetAttribute("src");
     }
 
     public static XmlNode PreviousNavPoint(this XmlNode node)
@@ -37,15 +37,6 @@ namespace TELTATRO.EpubKit
     {
       XmlNode parent = node?.ParentNode;
       return parent != null && parent.LocalName == "navPoint" ? parent : null;
-    }
-
-    static XmlNode Child(XmlNode node, string name)
-    {
-      if (node != null)
-        foreach (XmlNode child in node.ChildNodes)
-          if (child.LocalName == name)
-            return child;
-      return null;
     }
   }
 }

@@ -17,13 +17,7 @@ namespace TELTATRO.EpubKit
 
     public XmlNode NavMap
     {
-      get
-      {
-        foreach (XmlNode node in mNcx.DocumentElement.ChildNodes)
-          if (node.LocalName == "navMap")
-            return node;
-        return null;
-      }
+      get { return Manifest.Child(mNcx.DocumentElement, "navMap"); }
     }
 
     /// <summary>

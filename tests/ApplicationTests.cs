@@ -136,7 +136,7 @@ public class ApplicationTests
     {
       if (f.Text == Licence)
       {
-        wizard = Texts(f);
+        wizard = Texts(f) + "|focus " + f.ActiveControl.Text;
         Modal.Click("Buy")(f);
         Modal.Click("Enter Key")(f);
         Modal.Click("Continue")(f);
@@ -154,7 +154,7 @@ public class ApplicationTests
     Assert.Contains("You have 30 days left", wizard);
     Assert.Contains("XPS and PDF output will be scrambled", wizard);
     Assert.Contains("Until you register your copy", wizard);
-    Assert.Contains("Buy|Enter Key|Continue", wizard);
+    Assert.Contains("Buy|Enter Key|Continue|focus Continue", wizard);
     Assert.Contains("https://www.vendor.example/store/addskutocart.aspx?sku=PXEDNEN", TestHome.Opened(before + 2));
   }
 
@@ -163,9 +163,9 @@ public class ApplicationTests
   {
     Key(@"X-Edit\License").SetValue("Trial8", DateTime.Today.AddDays(-31).ToString("yyyy-MM-dd"));
     string wizard = null;
-    Watch(() => Assert.False(new XEditApplication().StartUpShared()), f => { wizard = Texts(f); Modal.Click("Exit")(f); });
+    Watch(() => Assert.False(new XEditApplication().StartUpShared()), f => { wizard = Texts(f) + "|focus " + f.ActiveControl.Text; Modal.Click("Exit")(f); });
     Assert.Contains("The trial of TorbeTra X-Edit V2 has ended", wizard);
-    Assert.EndsWith("Buy|Enter Key|Exit", wizard);
+    Assert.EndsWith("Buy|Enter Key|Exit|focus Exit", wizard);
     bool shown = false;
     Assert.True(RunMain(f => shown = true).IsDisposed);
     Assert.False(shown);
@@ -200,6 +200,11 @@ public class ApplicationTests
     Assert.StartsWith("TorbeTra X-Edit V2|Version 2.0.0.0|Released ", about);
     Assert.Contains("2010", about);
     Assert.Equal(Image.FromFile(Resource("XEditAbout.bmp")).Size, aboutImage);
+    // Review sets no release date: a new process starts without one.
+    GlobalVariables.ApplicationReleaseDate = DateTime.MinValue;
+    Assert.True(Start(new XEditReviewApplication(), null, f => f.Close()));
+    Watch(() => RunMain(main => ((ToolStripMenuItem)main.MainMenuStrip.Items[0]).DropDownItems[0].PerformClick()), f => { about = Texts(f); Modal.Click("OK")(f); });
+    Assert.Equal("TorbeTra X-Edit Review V2|Version 2.0.0.0|OK", about);
   }
 
   [Fact]

@@ -143,8 +143,11 @@ namespace TELTATRO.AppKit
     {
       var image = new PictureBox { Image = Image.FromFile(new Url(AboutImageFile).ToFileSystemPath()), SizeMode = PictureBoxSizeMode.AutoSize };
       string version = "Version " + GetType().Assembly.GetName().Version;
-      string released = "Released " + GlobalVariables.ApplicationReleaseDate.ToLongDateString();
-      using (Form about = MakeForm("About " + Title, new Control[] { image, MakeLabel(Title), MakeLabel(version), MakeLabel(released) }, new Button { Text = "OK", DialogResult = DialogResult.OK }))
+      var rows = new List<Control> { image, MakeLabel(Title), MakeLabel(version) };
+      // An application that sets no release date shows no release line.
+      if (GlobalVariables.ApplicationReleaseDate != DateTime.MinValue)
+        rows.Add(MakeLabel("Released " + GlobalVariables.ApplicationReleaseDate.ToLongDateString()));
+      using (Form about = MakeForm("About " + Title, rows.ToArray(), new Button { Text = "OK", DialogResult = DialogResult.OK }))
         about.ShowDialog();
     }
 

@@ -109,6 +109,8 @@ namespace TELTATRO.LicensingKit
       Control[] rows = { AppKit.Application.MakeLabel(state), AppKit.Application.MakeLabel(TrialLimitations), AppKit.Application.MakeLabel(RegisterBenefits) };
       using (Form wizard = AppKit.Application.MakeForm(title + " Licence", rows, buy, enterKey, go))
       {
+        // The accept button has the focus, so Return presses it rather than Buy.
+        wizard.ActiveControl = go;
         if (WizardIcon != null)
           wizard.Icon = new Icon(WizardIcon.ToFileSystemPath());
         buy.Click += (s, e) => Desktop.Open(ECommercePage);

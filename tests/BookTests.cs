@@ -33,6 +33,17 @@ public abstract class BookTests : IDisposable
     return editor;
   }
 
+  /// <summary>
+  /// Opens a copy of oebps.epub instead: its OPF in OEBPS/, a navPoint src with a fragment,
+  /// itemrefs without linear and a second chapter with a longer path.
+  /// </summary>
+  protected void OpenOtherLayout()
+  {
+    Dispose();
+    File.Copy("oebps.epub", BookPath, true);
+    Editor = Start(BookPath);
+  }
+
   public void Dispose()
   {
     Editor.Close();

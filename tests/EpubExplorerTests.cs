@@ -48,6 +48,15 @@ public class EpubExplorerTests : BookTests
     foreach (string name in new[] { "mUp", "mDown", "mNew", "mRemove", "mChange", "mAdd", "mDuplicate", "mImport" })
       Assert.False(Button(spine, name).Enabled, name);
     Assert.True(Button(spine, "mEdit").Enabled);
+    Click(spine, "mEditText");
+    Form window = Application.OpenForms.Cast<Form>().Last();
+    Assert.False(Modal.Find<ToolStrip>(window).First().Items[0].Enabled);
+    window.Close();
+    string copy = Path.Combine(TestHome.Folder, Path.GetRandomFileName() + ".epub");
+    Modal.Answer(Modal.Choose(copy));
+    Tool("Save As...");
+    Assert.Contains("A Sample Book", Entry(copy, "OPS/content.opf"));
+    Assert.Contains(Path.GetFileName(copy), Editor.Text);
   }
 
   [Fact]
@@ -133,5 +142,9 @@ public class EpubExplorerTests : BookTests
     Assert.Equal("Chapter One [chapter1.htm]", tree.Nodes[0].Text);
     Assert.Equal("Chapter Two [chapter2.htm]", tree.Nodes[0].Nodes[0].Text);
     Assert.Equal(new[] { "style.css", "cover.png" }, Column(Page<ResourcesDialogPage>(), "Path"));
+    OpenOtherLayout();
+    DataGridView grid = Grid(Page<SpineDialogPage>());
+    foreach (DataGridViewCell cell in grid.Rows.Cast<DataGridViewRow>().SelectMany(r => r.Cells.Cast<DataGridViewCell>()))
+      Assert.True(cell.Size.Width >= TextRenderer.MeasureText(cell.Value + "", grid.Font).Width, cell.Value + "");
   }
 }

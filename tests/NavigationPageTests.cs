@@ -1,8 +1,10 @@
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
 using TELTATRO.EpubExplorerKit;
 using Xunit;
+using Application = System.Windows.Forms.Application;
 
 public class NavigationPageTests : BookTests
 {
@@ -39,6 +41,13 @@ public class NavigationPageTests : BookTests
   {
     Select("Chapter Two");
     Assert.EndsWith("chapter2.htm", Opened(() => Click(Navigation, "mEdit")));
+    OpenOtherLayout();
+    Select("Start");
+    Assert.Contains("<h1 id=\"s1\">", File.ReadAllText(Opened(() => Click(Navigation, "mEdit"))));
+    Click(Navigation, "mEditText");
+    Form text = Application.OpenForms.Cast<Form>().Last();
+    Assert.Equal("ch1.xhtml", text.Text);
+    text.Close();
   }
 
   [Fact]
@@ -73,6 +82,9 @@ public class NavigationPageTests : BookTests
   [Fact]
   public void NewAppendsAtTopLevelAndEditChangesTitleChapterAndClass()
   {
+    Select("Chapter Two");
+    Modal.Answer(f => { Modal.Find<TextBox>(f).First().Text = "Part Two"; Modal.Click("OK")(f); });
+    Click(Navigation, "mPick");
     Modal.Answer(f => { Grid(f).Rows[2].Selected = true; Modal.Find<TextBox>(f).First().Text = "Four"; Modal.Click("OK")(f); });
     Click(Navigation, "mNew");
     Assert.Equal("One(Two),Three,Four", Shape(Tree.Nodes));
@@ -81,7 +93,9 @@ public class NavigationPageTests : BookTests
     Click(Navigation, "mPick");
     Assert.Equal("Fifth [chapter1.htm]", Tree.SelectedNode.Text);
     Save();
-    XmlElement point = Xml(BookPath, "OPS/toc.ncx").GetElementsByTagName("navPoint").Cast<XmlElement>().Last();
+    XmlElement[] points = Xml(BookPath, "OPS/toc.ncx").GetElementsByTagName("navPoint").Cast<XmlElement>().ToArray();
+    Assert.Equal("Part Two section", points[1].InnerText + " " + points[1].GetAttribute("class"));
+    XmlElement point = points.Last();
     Assert.Equal("part", point.GetAttribute("class"));
     Assert.Equal("Fifth", point.InnerText);
     Tool("Undo");

@@ -76,6 +76,10 @@ public class SpineAndResourcesTests : BookTests
     Tool("Undo");
     Assert.Equal(3, Grid(Spine).Rows.Count);
     Assert.DoesNotContain("Intro.htm", Saved("item", "href"));
+    Select(Spine);
+    Modal.Answer(Name("Outro"));
+    Click(Spine, "mNew");
+    Assert.Equal("Outro", Column(Spine, "Chapter").Last());
   }
 
   [Fact]
@@ -123,6 +127,11 @@ public class SpineAndResourcesTests : BookTests
     Click(Spine, "mChange");
     Assert.Equal(new[] { "chapter2", "chapter2", "chapter3" }, Column(Spine, "Chapter"));
     Assert.Equal(new[] { "no", "yes", "no" }, Saved("itemref", "linear"));
+    ((XmlElement)Grid(Spine).Rows[2].Tag).RemoveAttribute("linear");
+    Select(Spine, 2);
+    Modal.Answer(Modal.Click("OK"));
+    Click(Spine, "mChange");
+    Assert.Equal(new[] { "no", "yes", "yes" }, Saved("itemref", "linear"));
   }
 
   [Fact]
@@ -202,5 +211,11 @@ public class SpineAndResourcesTests : BookTests
     Assert.Equal("GIF89a", Entry(BookPath, "OPS/logo.gif"));
     Tool("Undo");
     Assert.Equal(new[] { "style.css", "logo.gif", "cover.png" }.OrderBy(s => s), Column(Resources, "Path").OrderBy(s => s));
+    OpenOtherLayout();
+    Modal.Answer(Modal.Choose(NewFile("blue.gif", "GIF89a")));
+    Click(Resources, "mNew");
+    Assert.Equal(new[] { "blue.gif" }, Column(Resources, "Path"));
+    Save();
+    Assert.Equal("GIF89a", Entry(BookPath, "OEBPS/blue.gif"));
   }
 }

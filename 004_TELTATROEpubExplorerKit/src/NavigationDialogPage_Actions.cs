@@ -61,8 +61,8 @@ namespace TELTATRO.EpubExplorerKit
         }
 
         /// <summary>
-        /// Paths in the navigation are relative to the OPS folder, so "ch1.htm" becomes
-        /// "OPS/ch1.htm" and is then addressed inside the open zip archive.
+        /// Paths in the navigation are relative to the book's OPS folder (the OPF's folder), so
+        /// "ch1.htm" becomes "OPS/ch1.htm" and is then addressed inside the open zip archive.
         /// </summary>
         public IUrl SelectedUrl
         {
@@ -72,7 +72,7 @@ namespace TELTATRO.EpubExplorerKit
                 if (file == null)
                     return null;
 
-                file = new Url(new Url("OPS"), file);
+                file = Editor.Package.ToOPSFile(file);
                 file = Editor.CurrentUrl.AddZipFile(file.ToString());
                 return file;
             }

@@ -40,6 +40,7 @@ namespace TELTATRO.EpubExplorerKit
             using (SelectChapterDialog dlg = new SelectChapterDialog())
             {
                 dlg.ChapterTitle = navnode.NavPointTitle();
+                dlg.NodeClass = navnode.GetAttributeString("class", dlg.NodeClass);
                 dlg.SelectedRelativeUrl = SelectedRelativeUrl;
                 DialogResult r = dlg.Run(this);
                 if (r == DialogResult.Cancel)

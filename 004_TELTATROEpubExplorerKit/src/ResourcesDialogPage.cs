@@ -227,9 +227,9 @@ namespace TELTATRO.EpubExplorerKit
               // the previously remembered folder.
               Dialog.StoreNamedFileDialog(fileDialog, "Resources");
               // Only the file name of the chosen local file is kept, so an import always lands
-              // directly under the OPS folder, e.g. C:\pics\cover.jpg becomes OPS/cover.jpg.
+              // directly under the book's OPS folder, e.g. C:\pics\cover.jpg becomes OPS/cover.jpg.
               Url url = new Url(localFileUrl.Name);
-              Url path = new Url(new Url("OPS"), url);
+              IUrl path = Editor.Package.ToOPSFile(url);
 
               // An existing file of the same name is replaced only after the user answers Yes;
               // answering No leaves the package unchanged.

@@ -273,6 +273,11 @@ namespace TELTATRO.EpubExplorerKit {
 			}
 		}
 
+		/// <summary>The index of the first selected row; -1 when no row is selected.</summary>
+		int SelectedRowIndex {
+			get { return mTable.SelectedRows.Count==0 ? -1 : mTable.SelectedRows[0].Index; }
+		}
+
 		public IUrl SelectedRelativeOPSUrl {
 			get {
 				IUrl url = SelectedRelativeUrl;
@@ -440,9 +445,9 @@ namespace TELTATRO.EpubExplorerKit {
 				} else {
 					Operation op = Editor.StartOperation(S.Get(57, "Import Chapter"));
 					Stream fileStream = FileSystem.Shared.MapFile(file);
-					// The new chapter is placed by the index of the first selected row, so at
-					// least one row must be selected when this runs.
-					NewChapterEpubChange newchapter = new NewChapterEpubChange(Editor.Package, chaptername, fileStream, mTable.SelectedRows[0].Index);
+					// The new chapter is placed after the first selected row, or at the end of the
+					// spine when no row is selected.
+					NewChapterEpubChange newchapter = new NewChapterEpubChange(Editor.Package, chaptername, fileStream, SelectedRowIndex);
 					op.AddChange(newchapter);
 					op.SourceControl = this;
 					// Only the undo selection is set here; the row for the new chapter does not
@@ -474,7 +479,7 @@ namespace TELTATRO.EpubExplorerKit {
 				result = new Url(dlg.StringResult);
 				Operation op = Editor.StartOperation(S.Get(58, "New Chapter"));
 				Stream fileStream = FileSystem.Shared.MapFile(chapterurl);
-				NewChapterEpubChange newchapter = new NewChapterEpubChange(Editor.Package, result, fileStream, mTable.SelectedRows[0].Index);
+				NewChapterEpubChange newchapter = new NewChapterEpubChange(Editor.Package, result, fileStream, SelectedRowIndex);
 				op.AddChange(newchapter);
 				op.SourceControl = this;
 				op.SelectionAfterUndo = SelectedNode;
@@ -493,7 +498,7 @@ namespace TELTATRO.EpubExplorerKit {
 				// The copy is read from the selected chapter's file inside the package, so a
 				// selected row with a resolved path is needed.
 				Stream stream =Editor.Package.MapFile(SelectedRelativeOPSUrl);
-				NewChapterEpubChange newchapter = new NewChapterEpubChange(Editor.Package, result, stream, mTable.SelectedRows[0].Index);
+				NewChapterEpubChange newchapter = new NewChapterEpubChange(Editor.Package, result, stream, SelectedRowIndex);
 				op.AddChange(newchapter);
 				op.SourceControl = this;
 				op.SelectionAfterUndo = SelectedNode;
@@ -505,9 +510,9 @@ namespace TELTATRO.EpubExplorerKit {
 			XmlNode node = SelectedNode;
 			using(EditSpineEntryDialog dlg = new EditSpineEntryDialog()) {
 				dlg.SelectedRelativeUrl = SelectedRelativeUrl;
-				// A missing linear attribute reads as false here, and the edited value is always
-				// written back as "yes" or "no".
-				dlg.Linear = node.GetAttributeBool("linear", false);
+				// A missing linear attribute reads as true (EPUB's default), and the edited value is
+				// always written back as "yes" or "no".
+				dlg.Linear = node.GetAttributeBool("linear", true);
 				DialogResult result = dlg.Run(this);
 				if(result==DialogResult.Cancel)
 					return;

@@ -40,6 +40,17 @@ namespace TELTATRO.AppKit
         SortMode = DataGridViewColumnSortMode.NotSortable, AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill });
     }
 
+    /// <summary>
+    /// Mono sizes an AllCells column as rows are added, before their cells are filled: a changed
+    /// cell sizes its column again, so the column shows every cell's text in full.
+    /// </summary>
+    protected override void OnCellValueChanged(DataGridViewCellEventArgs e)
+    {
+      base.OnCellValueChanged(e);
+      if (e.ColumnIndex >= 0 && Columns[e.ColumnIndex].AutoSizeMode == DataGridViewAutoSizeColumnMode.AllCells)
+        AutoResizeColumn(e.ColumnIndex, DataGridViewAutoSizeColumnMode.AllCells);
+    }
+
     protected override void OnCellMouseDown(DataGridViewCellMouseEventArgs e)
     {
       if (AutoSelectOnRightClick && e.Button == MouseButtons.Right && e.RowIndex >= 0 && !Rows[e.RowIndex].Selected)

@@ -186,8 +186,9 @@ namespace TELTATRO.AppKit
         IUrl target = new Url(dlg.FileName);
         if (!SaveTo(target))
           return;
-        // A working copy holds the saved state: it becomes the target file.
-        if (DeleteOnCloseUrl != null)
+        // A working copy holds the saved state, and a read-only editor's file is the book as it
+        // stands: either becomes the target file.
+        if (DeleteOnCloseUrl != null || ReadOnly)
         {
           FileArchive.CloseInternal();
           FileSystem.CopyFile(CurrentUrl, target);

@@ -25,7 +25,7 @@ namespace TELTATRO.AppKit
     {
       if (mUrl.OpenAs == "text")
       {
-        new TextFileEditorWindow(mUrl).Show(cc.Editor);
+        new TextFileEditorWindow(mUrl, cc.Editor != null && cc.Editor.ReadOnly).Show(cc.Editor);
         return;
       }
       IUrl file = mUrl;

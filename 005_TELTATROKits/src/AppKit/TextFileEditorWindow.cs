@@ -8,6 +8,7 @@ namespace TELTATRO.AppKit
 {
   /// <summary>
   /// A plain text editor on one file or archive entry; Save writes the text back through FileSystem.
+  /// Opened from a read-only editor, it only shows the text.
   /// </summary>
   public class TextFileEditorWindow : Form
   {
@@ -15,7 +16,7 @@ namespace TELTATRO.AppKit
     readonly TextBox mText = new TextBox { Multiline = true, ScrollBars = ScrollBars.Both, WordWrap = false, Dock = DockStyle.Fill, Font = new Font(FontFamily.GenericMonospace, 9) };
     readonly bool mCrLf;
 
-    public TextFileEditorWindow(IUrl url)
+    public TextFileEditorWindow(IUrl url, bool readOnly)
     {
       mUrl = url;
       Text = url.Name;
@@ -27,7 +28,8 @@ namespace TELTATRO.AppKit
       mCrLf = text.Contains("\r\n");
       mText.Text = text.Replace("\r\n", "\n").Replace("\n", "\r\n");
       ToolStrip strip = new ToolStrip { Dock = DockStyle.Top };
-      strip.Items.Add(S.Get("Save"), null, (s, e) => Save());
+      strip.Items.Add(S.Get("Save"), null, (s, e) => Save()).Enabled = !readOnly;
+      mText.ReadOnly = readOnly;
       Controls.Add(mText);
       Controls.Add(strip);
     }

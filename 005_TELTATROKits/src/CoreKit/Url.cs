@@ -139,9 +139,10 @@ namespace TELTATRO.CoreKit
       return new Url(this, name);
     }
 
+    /// <summary>The entry inside this archive; a fragment ("#s1") names no part of the file and is left out.</summary>
     public IUrl AddZipFile(string entry)
     {
-      return new Url(mValue + ZipSeparator + (entry ?? "").Replace('\\', '/').TrimStart('/'));
+      return new Url(mValue + ZipSeparator + (entry ?? "").Split('#')[0].Replace('\\', '/').TrimStart('/'));
     }
 
     public IUrl AddZipFile(IUrl entry)

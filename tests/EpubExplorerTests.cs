@@ -68,7 +68,12 @@ public class EpubExplorerTests : BookTests
     Assert.Equal("A Sample Book", TitleBox.Text);
     Tool("Redo");
     Assert.Equal("New Title", TitleBox.Text);
+    File.Delete(BookPath);
+    Directory.CreateDirectory(BookPath);
+    Modal.Answer(Modal.Click("OK"));
     Save();
+    Directory.Delete(BookPath);
+    Editor.Save();
     Assert.Contains("<dc:title>New Title</dc:title>", Entry(BookPath, "OPS/content.opf"));
   }
 

@@ -127,14 +127,20 @@ namespace TELTATRO.EpubExplorerKit
             Package.CommitChanges();
             Package.CloseInternal();
 
-            // When saving the working temporary copy, it replaces the file the user opened.
-            if (url.Equals (DeleteOnCloseUrl))
+            // When saving the working temporary copy, it replaces the file the user opened. The
+            // package is reopened even when that fails, so the book stays open to be saved again.
+            try
             {
-                FileSystem.DeleteFile (CurrentOriginalUrl);
-                FileSystem.CopyFile(url, CurrentOriginalUrl);
+                if (url.Equals (DeleteOnCloseUrl))
+                {
+                    FileSystem.DeleteFile (CurrentOriginalUrl);
+                    FileSystem.CopyFile(url, CurrentOriginalUrl);
+                }
             }
-
-            Package.ReopenInternal();
+            finally
+            {
+                Package.ReopenInternal();
+            }
             return true;
         }
 

@@ -121,6 +121,9 @@ namespace TELTATRO.EpubExplorerKit
             
             foreach (XmlNode node in Editor.Package.Navigation.NavMap.ChildNodes)
             {
+                if(node.Name != "navPoint")
+                    continue;
+
                 TreeNode tnode = new TreeNode();
                 LoadNode(tnode, node);
                 mTree.Nodes.Add(tnode);
@@ -283,10 +286,11 @@ namespace TELTATRO.EpubExplorerKit
         protected override void OnDialogInit(EventArgs e)
         {
             base.OnDialogInit(e);
-            // Double-click opens the edit dialog, but only when a tree node is actually selected.
+            // Double-click opens the edit dialog, but only when a tree node is actually selected
+            // and the page is writable.
             mTree.NodeMouseDoubleClick += (object sender, TreeNodeMouseClickEventArgs k) =>
                 {
-                    if(SelectedNode == null)
+                    if(SelectedNode == null || ReadOnly)
                         return;
 
                     OnControlClicked(mPick);

@@ -191,8 +191,14 @@ namespace TELTATRO.AppKit
         if (DeleteOnCloseUrl != null || ReadOnly)
         {
           FileArchive.CloseInternal();
-          FileSystem.CopyFile(CurrentUrl, target);
-          FileArchive.ReopenInternal();
+          try
+          {
+            FileSystem.CopyFile(CurrentUrl, target);
+          }
+          finally
+          {
+            FileArchive.ReopenInternal();
+          }
         }
         if (!copyTo)
         {

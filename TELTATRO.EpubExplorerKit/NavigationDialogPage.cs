@@ -1,188 +1,337 @@
-using System.ComponentModel;
-using System.Drawing;
+using System;
+using System.Xml;
 using System.Windows.Forms;
-using TELTATRO.CoreKit;
 using TELTATRO.AppKit;
-using TELTATRO.XmlKit;
+using TELTATRO.CoreKit;
 using TELTATRO.EpubKit;
+using TELTATRO.XmlKit;
 
 namespace TELTATRO.EpubExplorerKit
 {
     public partial class NavigationDialogPage : Dialog
     {
-        /// <summary>
-        /// Required designer variable.
-        /// </summary>
-        private System.ComponentModel.IContainer components;
+        public NavigationDialogPage() 
+        {
+            InitializeComponent();
+        }
+
+        public override void InitLocalizedStrings()
+        {
+            base.InitLocalizedStrings();
+            mEdit.Text = S.Get("Open");
+            mEditText.Text = S.Get("Open as Text");
+            mNew.Text = S.Get("New...");
+            mDown.Text = S.Get("Down");
+            mUp.Text = S.Get("Up");
+            mLeft.Text = S.Get("<<");
+            mRight.Text = S.Get(">>");
+            mPick.Text = S.Get("Edit...");
+            mRemove.Text = S.Get("Remove");
+            Text = S.Get("Navigation");
+        }
 
         /// <summary>
-        /// Clean up any resources being used.
+        /// Assumes an entry is selected; the Edit button is enabled only when SelectedNode is
+        /// non-null, and double-click checks it too.
         /// </summary>
-        /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
-        protected override void Dispose(bool disposing)
+        protected void RunPickDialog()
         {
-            // components stays null unless the designer adds non-control components, so the null
-            // check is required before disposing it.
-            if (disposing && (components != null))
+            XmlNode navnode = SelectedNode;
+            using (SelectChapterDialog dlg = new SelectChapterDialog())
             {
-                components.Dispose();
+                dlg.ChapterTitle = navnode.NavPointTitle();
+                dlg.NodeClass = navnode.GetAttributeString("class", dlg.NodeClass);
+                dlg.SelectedRelativeUrl = SelectedRelativeUrl;
+                DialogResult r = dlg.Run(this);
+                if (r == DialogResult.Cancel)
+                    return;
+
+                Operation op = Editor.StartOperation(S.Get("Edit Entry"));
+                PropertyBag bag = new PropertyBag(); ;
+                // One PropertyChange updates the content src, the label text and the class
+                // attribute together, so a single undo restores all three.
+                bag[new PropertyPath ("path", "content", "src")] = dlg.SelectedRelativeUrl.ToString();
+                bag [new PropertyPath ("child", "navLabel", "text")] = dlg.ChapterTitle;
+                bag [new PropertyPath ("attribute", "class")] = dlg.NodeClass;
+
+                PropertyChange change = new PropertyChange(
+                    new XmlNodeWrapper(navnode),bag);
+
+                op.SourceControl = this;
+                // Selection stays on the edited navPoint after both do and undo, since the node
+                // itself is kept and only its properties change.
+                op.SelectionAfterDo = navnode;
+                op.SelectionAfterUndo = navnode;
+                op.AddChange(change);
+                op.TryRunWithUI();
             }
-            base.Dispose(disposing);
         }
 
-        #region Windows Form Designer generated code
-
-        /// <summary>
-        /// Required method for Designer support - do not modify
-        /// the contents of this method with the code editor.
-        /// </summary>
-        private void InitializeComponent()
+        protected void RunNewDialog()
         {
-            this.mEdit = new System.Windows.Forms.Button();
-            this.mEditText = new System.Windows.Forms.Button();
-            this.mNew = new System.Windows.Forms.Button();
-            this.mDown = new System.Windows.Forms.Button();
-            this.mUp = new System.Windows.Forms.Button();
-            this.mLeft = new System.Windows.Forms.Button();
-            this.mRight = new System.Windows.Forms.Button();
-            this.mTree = new TELTATRO.AppKit.CustomTreeView();
-            this.mPick = new System.Windows.Forms.Button();
-            this.mRemove = new System.Windows.Forms.Button();
-            this.SuspendLayout();
-            // 
-            // mEdit
-            // 
-            this.mEdit.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
-            this.mEdit.Location = new System.Drawing.Point(12, 207);
-            this.mEdit.Name = "mEdit";
-            this.mEdit.Size = new System.Drawing.Size(83, 21);
-            this.mEdit.TabIndex = 9;
-            this.mEdit.Text = "Open";
-            // 
-            // mEditText
-            // 
-            this.mEditText.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
-            this.mEditText.Location = new System.Drawing.Point(101, 207);
-            this.mEditText.Name = "mEditText";
-            this.mEditText.Size = new System.Drawing.Size(83, 21);
-            this.mEditText.TabIndex = 11;
-            this.mEditText.Text = "Open as Text";
-            // 
-            // mNew
-            // 
-            this.mNew.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-            this.mNew.Location = new System.Drawing.Point(322, 120);
-            this.mNew.Name = "mNew";
-            this.mNew.Size = new System.Drawing.Size(83, 21);
-            this.mNew.TabIndex = 17;
-            this.mNew.Text = "New...";
-            // 
-            // mDown
-            // 
-            this.mDown.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-            this.mDown.Location = new System.Drawing.Point(323, 40);
-            this.mDown.Name = "mDown";
-            this.mDown.Size = new System.Drawing.Size(83, 21);
-            this.mDown.TabIndex = 16;
-            this.mDown.Text = "Down";
-            // 
-            // mUp
-            // 
-            this.mUp.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-            this.mUp.Location = new System.Drawing.Point(323, 13);
-            this.mUp.Name = "mUp";
-            this.mUp.Size = new System.Drawing.Size(83, 21);
-            this.mUp.TabIndex = 15;
-            this.mUp.Text = "Up";
-            // 
-            // mLeft
-            // 
-            this.mLeft.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-            this.mLeft.Location = new System.Drawing.Point(323, 79);
-            this.mLeft.Name = "mLeft";
-            this.mLeft.Size = new System.Drawing.Size(38, 21);
-            this.mLeft.TabIndex = 18;
-            this.mLeft.Text = "<<";
-            // 
-            // mRight
-            // 
-            this.mRight.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-            this.mRight.Location = new System.Drawing.Point(367, 79);
-            this.mRight.Name = "mRight";
-            this.mRight.Size = new System.Drawing.Size(38, 21);
-            this.mRight.TabIndex = 19;
-            this.mRight.Text = ">>";
-            // 
-            // mTree
-            // 
-            this.mTree.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
-                        | System.Windows.Forms.AnchorStyles.Left)
-                        | System.Windows.Forms.AnchorStyles.Right)));
-            this.mTree.HideSelection = false;
-            this.mTree.Location = new System.Drawing.Point(13, 13);
-            this.mTree.Name = "mTree";
-            this.mTree.Size = new System.Drawing.Size(303, 188);
-            this.mTree.TabIndex = 20;
-            // 
-            // mPick
-            // 
-            this.mPick.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-            this.mPick.Location = new System.Drawing.Point(322, 147);
-            this.mPick.Name = "mPick";
-            this.mPick.Size = new System.Drawing.Size(83, 21);
-            this.mPick.TabIndex = 21;
-            this.mPick.Text = "Edit...";
-            // 
-            // mRemove
-            // 
-            this.mRemove.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-            this.mRemove.Location = new System.Drawing.Point(322, 174);
-            this.mRemove.Name = "mRemove";
-            this.mRemove.Size = new System.Drawing.Size(83, 21);
-            this.mRemove.TabIndex = 22;
-            this.mRemove.Text = "Remove";
-            // 
-            // NavigationDialogPage
-            // 
-            this.ClientSize = new System.Drawing.Size(418, 240);
-            this.Controls.Add(this.mRemove);
-            this.Controls.Add(this.mPick);
-            this.Controls.Add(this.mTree);
-            this.Controls.Add(this.mRight);
-            this.Controls.Add(this.mLeft);
-            this.Controls.Add(this.mNew);
-            this.Controls.Add(this.mDown);
-            this.Controls.Add(this.mUp);
-            this.Controls.Add(this.mEditText);
-            this.Controls.Add(this.mEdit);
-            this.MinimizeBox = false;
-            this.MinimumSize = new System.Drawing.Size(434, 176);
-            this.Name = "NavigationDialogPage";
-            this.SizeGripStyle = System.Windows.Forms.SizeGripStyle.Show;
-            this.Text = "Navigation";
-            this.ResumeLayout(false);
+            using (SelectChapterDialog dlg = new SelectChapterDialog())
+            {
+                DialogResult r = dlg.Run(this);
+                if (r == DialogResult.Cancel)
+                    return;
+
+                // The new navPoint is appended as the last child of the navMap, i.e. at top level,
+                // not under the current selection.
+                XmlNode navnode = Editor.Package.Navigation.Create(dlg.NodeClass, dlg.ChapterTitle, dlg.SelectedRelativeUrl);
+
+                Operation op = Editor.StartOperation(S.Get("New Entry"));
+
+                InsertXmlNodeChange change = new InsertXmlNodeChange(navnode, Editor.Package.Navigation.NavMap, InsertWhere.AppendChild);
+
+                op.SourceControl = this;
+                op.SelectionAfterDo = navnode;
+                op.SelectionAfterUndo = navnode;
+                op.AddChange(change);
+                op.TryRunWithUI();
+            }
+        }
+
+        protected void RunRemoveOperation()
+        {
+            XmlNode node = SelectedNode;
+
+            Operation op = Editor.StartOperation(S.Get("Remove Entry"));
+
+            RemoveXmlNodeChange change = new RemoveXmlNodeChange(node);
+            op.AddChange(change);
+
+            op.SourceControl = this;
+            // After removal the selection moves to the previous sibling navPoint, or to the parent
+            // when the removed node was first; undo reselects the removed node.
+            op.SelectionAfterDo = node.PreviousNavPoint();
+            op.SelectionAfterUndo = node;
+
+            if(op.SelectionAfterDo == null)
+                op.SelectionAfterDo = node.ParentNode;
+
+            op.TryRunWithUI();
+        }
+
+        /// <summary>
+        /// Rebuilds the whole tree from the navMap, so any expansion state of the old tree is lost.
+        /// </summary>
+        protected void LoadTree()
+        {
+            mTree.Nodes.Clear();
+            
+            foreach (XmlNode node in Editor.Package.Navigation.NavMap.ChildNodes)
+            {
+                if(node.Name != "navPoint")
+                    continue;
+
+                TreeNode tnode = new TreeNode();
+                LoadNode(tnode, node);
+                mTree.Nodes.Add(tnode);
+            }
+        }
+
+        /// <summary>
+        /// dx of -1 or +1 moves the node among its siblings (Up/Down).
+        /// </summary>
+        protected void RunMoveOperation(int dx)
+        {
+            Operation op = Editor.StartOperation(S.Get("Move Node"));
+
+            var change = new MoveXmlNodeChange(SelectedNode, dx);
+
+            op.SourceControl = this;
+            op.SelectionAfterDo = SelectedNode;
+            op.SelectionAfterUndo = SelectedNode;
+            op.AddChange(change);
+            op.TryRunWithUI();
+        }
+
+        /// <summary>
+        /// dx of -1 outdents the node to its parent's level and +1 indents it under its previous
+        /// sibling (Left/Right buttons).
+        /// </summary>
+        protected void RunMoveVerticallyOperation(int dx)
+        {
+            Operation op = Editor.StartOperation(S.Get("Move Node"));
+
+            var change = new MoveVerticallyXmlNodeChange(SelectedNode, dx);
+
+            op.SourceControl = this;
+            op.SelectionAfterDo = SelectedNode;
+            op.SelectionAfterUndo = SelectedNode;
+            op.AddChange(change);
+            op.TryRunWithUI();
+        }
+
+        protected void LoadNode(TreeNode tnode, XmlNode node)
+        {
+            string source = node.NavPointSource();
+            string title = node.NavPointTitle();
+
+            tnode.Tag = node;
+            // Node text is the title followed by the source in brackets, e.g. "Intro [intro.htm]".
+            tnode.Text = string.Format("{0} [{1}]", title, source);
+            foreach (XmlNode child in node.ChildNodes)
+            {
+                // Only navPoint children become tree nodes; navLabel and content elements are
+                // shown through the node text instead.
+                if(child.Name != "navPoint")
+                    continue;
+
+                TreeNode ctnode = new TreeNode();
+                LoadNode(ctnode, child);
+                tnode.Nodes.Add(ctnode);
+            }
+        }
+
+        public override void OnAfterDoOperation(Operation op)
+        {
+            base.OnAfterDoOperation(op);
+
+            // Only operations started from this page reload the tree, so changes made elsewhere
+            // are picked up on activation instead.
+            if (op.SourceControl == this)
+            {
+                LoadTree();
+                SelectedNode = op.SelectionAfterDo as XmlNode;
+            }
+        }
+
+        public override void OnAfterUndoOperation(Operation op)
+        {
+            base.OnAfterUndoOperation(op);
+            if (op.SourceControl == this)
+            {
+                LoadTree();
+                SelectedNode = op.SelectionAfterUndo as XmlNode;
+            }
+        }
+
+        protected override void OnAcceptInput(EventArgs e)
+        {
+            base.OnAcceptInput(e);
+        }
+
+        protected override bool OnControlClicked(Control c)
+        {
+            if (c == mEdit)
+            {
+                // SelectedUrl is non-null here because mEdit is enabled only when a file is
+                // selected.
+                IUrl file = SelectedUrl;
+                CommandRouter.TryInvoke(Editor, this, new FileOpenThisFileCommand(file));
+                return true;  
+            }
+
+            if (c == mEditText)
+            {
+                IUrl file = SelectedUrl;
+                Url url = file.ToUrl();
+                url.OpenAs = "text";
+                CommandRouter.TryInvoke(Editor, this, new FileOpenThisFileCommand(url));
+                return true;
+            }
+
+            if (c == mUp)
+            {
+                RunMoveOperation(-1);
+                return true;
+            }
+            
+            if (c == mDown)
+            {
+                RunMoveOperation(+1);
+                return true;
+            }
+
+            if (c == mLeft)
+            {
+                RunMoveVerticallyOperation(-1);
+                return true;
+            }
+
+            if (c == mRight)
+            {
+                RunMoveVerticallyOperation(+1);
+                return true;
+            }
+
+            if (c == mPick)
+            {
+                RunPickDialog();
+                return true;
+            }
+
+            if (c == mNew)
+            {
+                RunNewDialog();
+                return true;
+            }
+           
+            if (c == mRemove)
+            {
+                RunRemoveOperation();
+                return true;
+            }
+
+            return base.OnControlClicked(c);
+        }
+
+        protected override void OnDialogActivated(EventArgs e)
+        {
+            base.OnDialogActivated(e);
+            LoadTree();
+        }
+
+        protected override void OnDialogInit(EventArgs e)
+        {
+            base.OnDialogInit(e);
+            // Double-click opens the edit dialog, but only when a tree node is actually selected
+            // and the page is writable.
+            mTree.NodeMouseDoubleClick += (object sender, TreeNodeMouseClickEventArgs k) =>
+                {
+                    if(SelectedNode == null || ReadOnly)
+                        return;
+
+                    OnControlClicked(mPick);
+                };
+        }
+
+        protected override void OnDialogVisible(EventArgs e)
+        {
+            base.OnDialogVisible(e);
+        }
+
+        protected override void OnUpdateUI(Control c)
+        {
+            base.OnUpdateUI(c);
+
+            IUrl file = SelectedUrl;
+            XmlNode node = SelectedNode;
+
+            // Move buttons require a selected entry with a resolvable file, and an existing
+            // neighbour in the move direction.
+            mUp.Enabled = file != null && !ReadOnly && node.PreviousNavPoint() != null;
+            mDown.Enabled = file != null && !ReadOnly && node.NextNavPoint() != null;
+
+            mLeft.Enabled = file != null && !ReadOnly && node.ParentNavPoint() != null;
+            // Indenting needs a previous navPoint to become the new parent, hence the same test as
+            // Up.
+            mRight.Enabled = file != null && !ReadOnly && node.PreviousNavPoint() != null;
+
+            mPick.Enabled = !ReadOnly && node != null;
+            mRemove.Enabled = !ReadOnly && node != null;
+            mNew.Enabled = !ReadOnly;
+            mEdit.Enabled = file != null;
+            mEditText.Enabled = file != null;
 
         }
-        #endregion
 
-        /// <summary>
-        /// Designer-created controls; their texts are replaced by localized strings in
-        /// InitLocalizedStrings, so the literals set in InitializeComponent only show at design
-        /// time.
-        /// </summary>
-        private System.Windows.Forms.Button mEdit;
-        private System.Windows.Forms.Button mEditText;
-        private System.Windows.Forms.Button mNew;
-        private System.Windows.Forms.Button mDown;
-        private System.Windows.Forms.Button mUp;
-        private System.Windows.Forms.Button mLeft;
-        private System.Windows.Forms.Button mRight;
-        /// <summary>
-        /// Each tree node's Tag holds the navPoint XmlNode it was built from; SelectedNode and
-        /// SelectNodeWithTag depend on that pairing.
-        /// </summary>
-        private TELTATRO.AppKit.CustomTreeView mTree;
-        private System.Windows.Forms.Button mPick;
-        private System.Windows.Forms.Button mRemove;
+        protected override void OnValidateInput(System.ComponentModel.CancelEventArgs e)
+        {
+            base.OnValidateInput(e);
+
+           
+        }
     }
 }

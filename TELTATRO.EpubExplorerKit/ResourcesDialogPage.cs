@@ -36,17 +36,16 @@ namespace TELTATRO.EpubExplorerKit
         /// </summary>
         public IUrl SelectedUrl {
           get {
-            IUrl c = SelectedRelativeUrl;
-            if (c == null) return null;
-            c = Editor.Package.ToOPSFile(c);
-            return Editor.CurrentUrl.AddZipFile(c.ToString());
+            IUrl url = SelectedRelativeUrl;
+            if (url == null) return null;
+            url = Editor.Package.ToOPSFile(url);
+            return Editor.CurrentUrl.AddZipFile(url.ToString());
           }
         }
         public IUrl SelectedRelativeUrl {
           get {
             if (mTable.SelectedRows.Count == 0) return null;
-            Url c = mTable.SelectedRows[0].Cells["Path"].Tag as Url;
-            return c;
+            return mTable.SelectedRows[0].Cells["Path"].Tag as Url;
           }
         }
 
@@ -59,19 +58,19 @@ namespace TELTATRO.EpubExplorerKit
         {
           get
           {
-            foreach (DataGridViewRow c in mTable.SelectedRows) {
-              Url c1 = c.Cells["Path"].Tag as Url;
-              if ((c1 == null)) continue;
-              yield return c1;
+            foreach (DataGridViewRow row in mTable.SelectedRows) {
+              Url url = row.Cells["Path"].Tag as Url;
+              if (url == null) continue;
+              yield return url;
             }
           }
         }
         public IEnumerable<IUrl> SelectedUrls {
           get {
-            foreach (IUrl c in SelectedRelativeUrls) {
-                IUrl c1 = Editor.Package.ToOPSFile(c);
-                IUrl c2 = Editor.CurrentUrl.AddZipFile(c1);
-                yield return c2;
+            foreach (IUrl rel in SelectedRelativeUrls) {
+                IUrl ops = Editor.Package.ToOPSFile(rel);
+                IUrl zip = Editor.CurrentUrl.AddZipFile(ops);
+                yield return zip;
             }
           }
         }
@@ -80,15 +79,15 @@ namespace TELTATRO.EpubExplorerKit
         /// selected; only the first matching row is selected.
         /// </summary>
         public System.Xml.XmlNode SelectedNode {
-            get => mTable.SelectedRows.Count.Equals(0) 
+            get => mTable.SelectedRows.Count == 0
                 ? null
                 : mTable.SelectedRows[0].Tag as System.Xml.XmlNode;
             set {
                 mTable.ClearSelection();
                 if (value != null) {
-                    foreach (DataGridViewRow c in mTable.Rows) {
-                        if (!Object.ReferenceEquals(c.Tag, value)) continue;
-                        c.Selected = true;
+                    foreach (DataGridViewRow row in mTable.Rows) {
+                        if (row.Tag != value) continue;
+                        row.Selected = true;
                         break;
                   }
                 }
@@ -109,19 +108,16 @@ namespace TELTATRO.EpubExplorerKit
             this.InitializeComponent();
         }
         protected void LoadTable() {
-            Func<XmlNode, Boolean> op = (e) => (e.Name == "item");
-
             mTable.Rows.Clear();
             // Rows are cleared first, so in preview mode or without an editor the table is left
             // empty rather than stale.
             if (PreviewMode) return;
             if (Editor == null) return;
-            {
-              foreach (XmlNode c in Editor.Package.Manifest.ManifestNode) {
-                if (!op(c)) continue;
-                String name = XmlNodeWrapper.GetAttributeString(c, "id", null);
-                String path = XmlNodeWrapper.GetAttributeString(c, "href", null);
-                String mediaType = XmlNodeWrapper.GetAttributeString(c, "media-type", null);
+            foreach (XmlNode node in Editor.Package.Manifest.ManifestNode) {
+                if (node.Name != "item") continue;
+                String name = XmlNodeWrapper.GetAttributeString(node, "id", null);
+                String path = XmlNodeWrapper.GetAttributeString(node, "href", null);
+                String mediaType = XmlNodeWrapper.GetAttributeString(node, "media-type", null);
 
                 Url url = new Url(path);
                 // XHTML chapters and the NCX table of contents are listed elsewhere, so they are
@@ -132,7 +128,7 @@ namespace TELTATRO.EpubExplorerKit
 
                 // The row Tag holds the manifest node itself, which SelectedNode and operation
                 // selections compare by reference.
-                row.Tag = c;
+                row.Tag = node;
                 row.Cells["Name"].Value = url.NameWithoutExtension;
                 row.Cells["Type"].Value = url.Extension;
                 row.Cells["MediaType"].Value = mediaType;
@@ -140,7 +136,6 @@ namespace TELTATRO.EpubExplorerKit
                 // The Path cell Tag holds the Url object that SelectedRelativeUrl and
                 // SelectedRelativeUrls read back; rows without one are ignored there.
                 row.Cells["Path"].Tag = url;
-              }
             }
         }
         public override void OnAfterDoOperation(Operation op)
@@ -148,7 +143,7 @@ namespace TELTATRO.EpubExplorerKit
             base.OnAfterDoOperation(op);
             // Only operations started from this page reload the table and restore selection;
             // operations from other pages are ignored here.
-            if (Object.ReferenceEquals(op.SourceControl, this)) {
+            if (op.SourceControl == this) {
                 this.LoadTable();
                 this.SelectedNode = op.SelectionAfterDo as XmlNode;
             }
@@ -156,33 +151,33 @@ namespace TELTATRO.EpubExplorerKit
         public override void OnAfterUndoOperation(Operation op)
         {
             base.OnAfterUndoOperation(op);
-            if (Object.ReferenceEquals(op.SourceControl, this)) {
+            if (op.SourceControl == this) {
                 this.LoadTable();
                 this.SelectedNode = op.SelectionAfterUndo as XmlNode;
             }
         }
-        protected override Boolean OnControlClicked(Control c)
+        protected override bool OnControlClicked(Control c)
         {
-            if (Object.ReferenceEquals(c, mEdit)) {
+            if (c == mEdit) {
                 IUrl url = this.SelectedUrl;
                 CommandRouter.TryInvoke(Editor, this, new FileOpenThisFileCommand(url));
                 return true;
             }
-            if (Object.ReferenceEquals(c, mEditText)) {
+            if (c == mEditText) {
                 IUrl src = this.SelectedUrl;
                 Url url = src.ToUrl(); url.OpenAs = "text";
                 CommandRouter.TryInvoke(Editor, this, new FileOpenThisFileCommand(url));
                 return true;
             }
-            if (Object.ReferenceEquals(c, mNew)) {
+            if (c == mNew) {
                 this.RunNewDialog();
                 return true;
             }
-            if (Object.ReferenceEquals(c, mRemove)) {
+            if (c == mRemove) {
                 this.RunRemoveOperation();
                 return true;
             }
-            if (Object.ReferenceEquals(c, mExport)) {
+            if (c == mExport) {
                 this.RunExportDialog();
                 return true;
             }
@@ -202,7 +197,7 @@ namespace TELTATRO.EpubExplorerKit
             // is null this dereference throws, so callers rely on OnUpdateUI keeping Remove
             // disabled without a selection.
             UA.Format(S.Get(34, "Confirm removing the {0} from the eBook?"), SelectedUrl.Name);
-            if (UA.ConfirmOKCancel() == false) return;
+            if (!UA.ConfirmOKCancel()) return;
 
             Operation op = Editor.StartOperation(S.Get(35, "Remove Chapter"));
             // One change object is built from the currently selected resource; selection state is
@@ -220,7 +215,7 @@ namespace TELTATRO.EpubExplorerKit
             using (OpenFileDialog fileDialog = new OpenFileDialog()) { 
               Dialog.RestoreNamedFileDialog(fileDialog, "Resources");
               DialogResult result = fileDialog.ShowDialog(this);
-              if (result.Equals(DialogResult.Cancel)) return;
+              if (result == DialogResult.Cancel) return;
               Url localFileUrl = new Url(fileDialog.FileName);
 
               // The dialog state is stored only after a non-cancelled choice, so a cancel keeps
@@ -235,7 +230,7 @@ namespace TELTATRO.EpubExplorerKit
               // answering No leaves the package unchanged.
               if (Editor.Package.DoesFileExist(path)) {
                   UA.Format(S.Get(36, "Do you want to overwrite existing file {0}?"), path.ToString());
-                  if (UA.ConfirmYesNo() == false) return;
+                  if (!UA.ConfirmYesNo()) return;
               }
               IUrl newFileUrl = Editor.Package.SourceUrl.AddZipFile(path.ToString());
 
@@ -300,13 +295,13 @@ namespace TELTATRO.EpubExplorerKit
         {
           base.OnUpdateUI(c);
           IUrl url = this.SelectedUrl;
-          mEdit.Enabled = !Object.ReferenceEquals(url, null);
-          mEditText.Enabled = !Object.ReferenceEquals(url, null);
-          mExport.Enabled = !Object.ReferenceEquals(url, null);
+          mEdit.Enabled = url != null;
+          mEditText.Enabled = url != null;
+          mExport.Enabled = url != null;
           // Removal and import also require the page to be writable; the other buttons need only a
           // selected resource.
-          mRemove.Enabled = this.ReadOnly.Equals(false) && (!Object.ReferenceEquals(url, null));
-          mNew.Enabled = this.ReadOnly.Equals(false);
+          mRemove.Enabled = !ReadOnly && url != null;
+          mNew.Enabled = !ReadOnly;
         }
 
         private void InitializeComponent()

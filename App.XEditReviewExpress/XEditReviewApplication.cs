@@ -41,7 +41,7 @@ namespace App.XEditReviewExpress
 				// debug UI is not disabled.
 				if (ReleaseStatus == TELTATRO.CoreKit.ReleaseStatus.Shipping)
 					return "TorbeTra X-Edit Review V2";
-				else if (TELTATRO.CoreKit.GlobalVariables.DisableDebugUI == true)
+				else if (TELTATRO.CoreKit.GlobalVariables.DisableDebugUI)
 					return "TorbeTra X-Edit Review V2";
 				return "TorbeTra X-Edit Review V2 (Early Experience)";
 			}

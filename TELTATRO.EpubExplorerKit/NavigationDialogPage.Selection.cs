@@ -16,8 +16,7 @@ namespace TELTATRO.EpubExplorerKit
         {
             get
             {
-                Editor e = CommandRouter.FindEditor(Caller);
-                return e as EpubExplorer;
+                return CommandRouter.FindEditor(Caller) as EpubExplorer;
             }
         }
 
@@ -55,8 +54,7 @@ namespace TELTATRO.EpubExplorerKit
                 if (content != null)
                     path = content.GetAttributeString("src", "");
 
-                Url file = new Url(path);
-                return file;
+                return new Url(path);
             }
         }
 

@@ -222,9 +222,7 @@ namespace TELTATRO.EpubExplorerKit {
 		#region Properties
 		public EpubExplorer Editor {
 			get {
-				Editor ed=CommandRouter.FindEditor(Caller);
-				EpubExplorer epubed=ed as EpubExplorer;
-				return epubed;
+				return CommandRouter.FindEditor(Caller) as EpubExplorer;
 			}
 		}
 
@@ -292,8 +290,7 @@ namespace TELTATRO.EpubExplorerKit {
 				IUrl url = SelectedRelativeOPSUrl;
 				if(url==null)
 					return null;
-				IUrl zippedurl = Editor.CurrentUrl.AddZipFile(url.ToString());
-				return zippedurl;
+				return Editor.CurrentUrl.AddZipFile(url.ToString());
 			}
 		}
 		#endregion

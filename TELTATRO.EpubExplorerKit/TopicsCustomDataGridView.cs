@@ -39,14 +39,7 @@ namespace TELTATRO.EpubExplorerKit
 
 				// Reads the Url stored in the Path cell's Tag, not the displayed text, so rows
 				// without a Url Tag yield null.
-				Url url = SelectedRows[0].Cells["Path"].Tag as Url;
-
-				if (url == null)
-				{
-					return null;
-				}
-
-				return url;
+				return SelectedRows[0].Cells["Path"].Tag as Url;
 			}
 			set
 			{

@@ -97,14 +97,14 @@ namespace App.XEditContributeExpress
 
       // Each AppendLine adds a line break, so the empty calls leave blank lines around the bullet
       // list in the registration text.
-      StringBuilder registerBenfits = new StringBuilder ();
+      StringBuilder registerBenefits = new StringBuilder ();
 
-      registerBenfits.AppendLine ("Until you register your copy of TorbeTra X-Edit Contribute, you will be unable to take advantage of the following:");
-      registerBenfits.AppendLine ("");
-      registerBenfits.AppendLine ("- Contacting TorbeTra’s technical support team for assistance");
-      registerBenfits.AppendLine ("- Receiving important notifications about product upgrades");
-      registerBenfits.AppendLine ("");
-      LicenseController.RegisterBenefits = registerBenfits.ToString ();
+      registerBenefits.AppendLine ("Until you register your copy of TorbeTra X-Edit Contribute, you will be unable to take advantage of the following:");
+      registerBenefits.AppendLine ("");
+      registerBenefits.AppendLine ("- Contacting TorbeTra’s technical support team for assistance");
+      registerBenefits.AppendLine ("- Receiving important notifications about product upgrades");
+      registerBenefits.AppendLine ("");
+      LicenseController.RegisterBenefits = registerBenefits.ToString ();
 
       StringBuilder trialLimitations = new StringBuilder ();
 

@@ -50,8 +50,8 @@ namespace TELTATRO.EpubExplorerKit
                     return false;
 
                 IUrl targetfolder = new Url(dlg.SelectedPath);
-                bool first = true;
-                bool franswer = false;
+                bool ask = true;
+                bool overwrite = false;
                 foreach (IUrl srcfile in srcfiles)
                 {
                     IUrl newfile = targetfolder.AddFile(srcfile.Name);
@@ -63,7 +63,7 @@ namespace TELTATRO.EpubExplorerKit
                         // The overwrite question is asked at the first conflict; ticking the
                         // checkbox keeps that answer for all later conflicts, otherwise it is
                         // asked again.
-                        if (first)
+                        if (ask)
                         {
                             using(CheckBoxYesNoDialog check = new CheckBoxYesNoDialog())
                             {
@@ -71,12 +71,12 @@ namespace TELTATRO.EpubExplorerKit
                                 check.CheckBoxText = S.Get ("Do this for all conflicts.");
                                 check.Message = string.Format (S.Get("The following target file already exists. Overwrite existing file?\n\n{0}"), newfile.ToFileSystemPath());
                                 ret = check.Run (this);
-                                franswer = (ret == DialogResult.Yes);
-                                first = !check.CheckBoxChecked;
+                                overwrite = (ret == DialogResult.Yes);
+                                ask = !check.CheckBoxChecked;
                             }
                         }
 
-                        if (!franswer)
+                        if (!overwrite)
                             continue;
 
                         // If an existing target cannot be moved to the recycle bin, the whole
@@ -103,8 +103,8 @@ namespace TELTATRO.EpubExplorerKit
             {
                 dlg.FileName = relfile.Name;
                 Dialog.RestoreNamedFileDialog(dlg, "Export");
-                DialogResult rret = dlg.ShowDialog(this);
-                if (rret == DialogResult.Cancel)
+                DialogResult ret = dlg.ShowDialog(this);
+                if (ret == DialogResult.Cancel)
                     return false;
 
                 Dialog.StoreNamedFileDialog(dlg, "Export");
@@ -202,7 +202,7 @@ namespace TELTATRO.EpubExplorerKit
             base.OnOpened();
         }
 
-        protected override void Open1(IUrl url)
+        protected override void OpenCore(IUrl url)
         {
             if (url == null || url.IsEmpty)
                 return;

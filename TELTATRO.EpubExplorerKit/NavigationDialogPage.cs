@@ -47,7 +47,7 @@ namespace TELTATRO.EpubExplorerKit
                     return;
 
                 Operation op = Editor.StartOperation(S.Get("Edit Entry"));
-                PropertyBag bag = new PropertyBag(); ;
+                PropertyBag bag = new PropertyBag();
                 // One PropertyChange updates the content src, the label text and the class
                 // attribute together, so a single undo restores all three.
                 bag[new PropertyPath ("path", "content", "src")] = dlg.SelectedRelativeUrl.ToString();
@@ -288,7 +288,7 @@ namespace TELTATRO.EpubExplorerKit
             base.OnDialogInit(e);
             // Double-click opens the edit dialog, but only when a tree node is actually selected
             // and the page is writable.
-            mTree.NodeMouseDoubleClick += (object sender, TreeNodeMouseClickEventArgs k) =>
+            mTree.NodeMouseDoubleClick += (object sender, TreeNodeMouseClickEventArgs args) =>
                 {
                     if(SelectedNode == null || ReadOnly)
                         return;

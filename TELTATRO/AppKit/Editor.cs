@@ -93,11 +93,11 @@ namespace TELTATRO.AppKit
     {
       if (!mInitDone)
         Init();
-      Open1(url);
+      OpenCore(url);
       OnOpened();
     }
 
-    protected virtual void Open1(IUrl url)
+    protected virtual void OpenCore(IUrl url)
     {
     }
 
